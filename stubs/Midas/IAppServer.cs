@@ -1,0 +1,19 @@
+// Stand-in for Midas.IAppServer, the interface of the MIDAS (DataSnap) client's type library, which
+// is outside code that can't be had here. It holds only the seven AS_ members that KIgPindm
+// implements, in the signatures KIgPindm gives them.
+namespace Midas
+{
+    /// <summary>
+    /// MIDAS application server interface, as KIgPindm implements it.
+    /// </summary>
+    public interface IAppServer
+    {
+        object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData);
+        object AS_GetRecords(string ProviderName, int Count, out int RecsOut, int Options, string CommandText, ref object Params, ref object OwnerData);
+        object AS_DataRequest(string ProviderName, object Data);
+        object AS_GetProviderNames();
+        object AS_GetParams(string ProviderName, ref object OwnerData);
+        object AS_RowRequest(string ProviderName, object Row, int RequestType, ref object OwnerData);
+        void AS_Execute(string ProviderName, string CommandText, ref object Params, ref object OwnerData);
+    }
+}
