@@ -77,10 +77,9 @@ namespace KIgPindmBD
             }
             catch (TimeoutException Ex_Time)
             {//Excedió el tiempo de espera
-                // Same single retry as the communication case.
-                InicializaServer();
-                returnValue = (com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData));
-                return (returnValue == null) ? DBNull.Value : returnValue;
+                // Not retried: the server may already have applied the delta before the reply
+                // timed out.
+                throw new COMException(Ex_Time.GetType().FullName + Message);
             }
             catch (Exception e)
             {
@@ -681,18 +680,9 @@ namespace KIgPindmBD
             }
             catch (TimeoutException Ex_Time)
             {//Excedió el tiempo de espera
-                InicializaServer();
-                object[] pData = (object[])pDataIN;
-
-                object[] pDataOut;
-
-
-                int returnValue = com.EjecutarSQL(pData, out pDataOut, out pStError);
-
-                pDataOUT = pDataOut;
-
-                return returnValue;
-               
+                // Not retried: the server may already have run the statement before the reply
+                // timed out.
+                throw new COMException(Ex_Time.GetType().FullName + "  " + Message);
             }
             catch (Exception e)
             {

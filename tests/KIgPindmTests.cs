@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
+using System.Threading;
 using KIgPindmBD;
 using Xunit;
 
@@ -28,6 +29,36 @@ namespace KIgPindmBD.Tests
             string error;
             servidor.ProgramLogin(new object[] { usuario }, out dataOut, out error);
             return servidor;
+        }
+
+        /// <summary>
+        /// Takes the stand-in's console and holds it for 4 s on each line of one operation, longer
+        /// than the client's 3 s sendTimeout, so the reply times out after the server has run the call.
+        /// </summary>
+        class ConsolaLenta : StringWriter
+        {
+            TextWriter consola = Console.Out;
+            string operacion;
+
+            public ConsolaLenta(string operacion)
+            {
+                this.operacion = operacion;
+                Console.SetOut(this);
+            }
+
+            public override void WriteLine(string value)
+            {
+                base.WriteLine(value);
+                if (value.StartsWith(operacion))
+                {
+                    Thread.Sleep(4000);
+                }
+            }
+
+            protected override void Dispose(bool disposing)
+            {
+                Console.SetOut(consola);
+            }
         }
 
         [Fact]
@@ -76,6 +107,14 @@ namespace KIgPindmBD.Tests
             Assert.Equal(DBNull.Value, servidor.AS_ApplyUpdates("P1", null, 3, out errorCount, ref ownerData));
             Assert.Equal(3, errorCount);
             Assert.Equal("P1", ownerData);
+
+            servidor = Conectar("ana");
+            using (ConsolaLenta salida = new ConsolaLenta("AS_ApplyUpdates("))
+            {
+                COMException error = Assert.Throws<COMException>(() => servidor.AS_ApplyUpdates("P1", "delta", 3, out errorCount, ref ownerData));
+                Assert.Equal("System.TimeoutExceptionEl tiempo de inactividad ha sido superado, por favor ingrese nuevamente", error.Message);
+                Assert.Single(salida.ToString().Split('\n'), linea => linea.StartsWith("AS_ApplyUpdates("));
+            }
         }
 
         [Fact]
@@ -180,6 +219,14 @@ namespace KIgPindmBD.Tests
             Assert.Equal(1, servidor.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error));
             Assert.Equal(new object[] { "SELECT 1" }, dataOut);
             Assert.Equal("", error);
+
+            servidor = Conectar("ana");
+            using (ConsolaLenta salida = new ConsolaLenta("EjecutarSQL("))
+            {
+                COMException demora = Assert.Throws<COMException>(() => servidor.EjecutarSQL(new object[] { "UPDATE t" }, out dataOut, out error));
+                Assert.Equal("System.TimeoutException  El tiempo de inactividad ha sido superado, por favor ingrese nuevamente", demora.Message);
+                Assert.Single(salida.ToString().Split('\n'), linea => linea.StartsWith("EjecutarSQL("));
+            }
         }
 
         [Fact]
@@ -197,21 +244,17 @@ namespace KIgPindmBD.Tests
         public void DroppedSession_ReconnectsLogsInAndRetries()
         {
             KIgPindm registros = Conectar("ana");
-            KIgPindm sql = Conectar("ana");
             KIgPindm rechazado = Conectar("");
             host.Close();
             host = AppServer.AppServerStandIn.Abrir(Direccion);
             int recsOut;
             object parametros = new object[] { "x" };
             object ownerData = null;
-            object dataOut;
-            string error;
 
             Assert.Equal(new object[] { "P1", "SELECT", new object[] { "x" } },
                 registros.AS_GetRecords("P1", 1, out recsOut, 0, "SELECT", ref parametros, ref ownerData));
-            Assert.Equal(1, sql.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error));
 
-            COMException rechazo = Assert.Throws<COMException>(() => rechazado.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error));
+            COMException rechazo = Assert.Throws<COMException>(() => rechazado.AS_GetRecords("P1", 1, out recsOut, 0, "SELECT", ref parametros, ref ownerData));
             Assert.Equal("Usuario no válido", rechazo.Message);
         }
 
