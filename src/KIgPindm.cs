@@ -338,7 +338,12 @@ namespace KIgPindmBD
             g_valueA = valueA;
             g_valueB = valueB;
 
-            // Each call creates a new channel and does not close the old one.
+            // Each call creates a new channel. The old one is aborted, since after a failure it
+            // cannot be closed cleanly, and that ends its server session.
+            if (com != null)
+            {
+                ((IClientChannel)com).Abort();
+            }
             com = new ServiceWrapper<KIgPindmBD.ServiceReference.IAppServerWcfContract>(valueA, valueB).Channel;
 
         }
@@ -716,7 +721,7 @@ namespace KIgPindmBD
 
         /// <summary>
         /// A faulted channel cannot be closed cleanly, so it is aborted instead. Only the current
-        /// channel is released; channels replaced earlier are not.
+        /// channel is released here; Set_Appserver already aborted the ones it replaced.
         /// </summary>
         public void Dispose()
         {
