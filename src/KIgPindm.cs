@@ -388,20 +388,20 @@ namespace KIgPindmBD
             }
             catch (CommunicationException Ex_Com)
             {//Cualquier error asociado con la comunicación
-                // Communication errors and timeouts do not throw. They return 0 with the message
-                // in p_txtError and the integer 0 boxed in p_data_out. During InicializaServer
-                // that 0 is not 1, so the retry goes ahead.
+                // Communication errors and timeouts do not throw. They return 1, a failed login,
+                // with the message in p_txtError and the integer 0 boxed in p_data_out. During
+                // InicializaServer that 1 becomes a COMException, so no retry goes ahead.
                 p_data_out = 0;
                 p_txtError = Ex_Com.Message;
 
-                return 0;
+                return 1;
             }
             catch (TimeoutException e)
             {//Excedió el tiempo de espera
                 p_data_out = 0;
                 p_txtError = e.Message;
 
-                return 0;
+                return 1;
             }
             catch (Exception e)
             {
@@ -699,9 +699,9 @@ namespace KIgPindmBD
 
         /// <summary>
         /// Rebuilds the channel with the stored arguments, then replays the stored login. Login
-        /// data only exists after ProgramLogin has run at least once. A result of 1 is treated as a
-        /// failed login and its error text is thrown. Any other result, including 0 from a
-        /// swallowed communication error, lets the caller retry.
+        /// data only exists after ProgramLogin has run at least once. A result of 1, also given for a
+        /// communication error or timeout, is treated as a failed login and its error text is
+        /// thrown. Any other result lets the caller retry.
         /// </summary>
         private void InicializaServer()
         {
