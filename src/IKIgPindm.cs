@@ -14,7 +14,7 @@ namespace KIgPindmBD
         /// <summary>
         /// Must be called first, because it creates the channel that every other member uses.
         /// </summary>
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string pStEmpresa, string pStUsuario);
 		int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();

@@ -38,10 +38,10 @@ namespace KIgPindmBD
         /// </summary>
         string g_Txterror;
         /// <summary>
-        /// Kept with g_valueB so InicializaServer can rebuild the channel with the same arguments.
+        /// Kept with g_Usuario so InicializaServer can rebuild the channel with the same arguments.
         /// </summary>
-        string g_valueA;
-        string g_valueB;
+        string g_Empresa;
+        string g_Usuario;
 
         /// <summary>
         /// Aplica Cambios
@@ -331,12 +331,12 @@ namespace KIgPindmBD
         /// <summary>
         /// Coloca las propiedades de conexión
         /// </summary>
-        /// <param name="valueA">Empresa</param>
-        /// <param name="valueB">Usuario</param>
-        public void Set_Appserver(string valueA, string valueB)
+        /// <param name="pStEmpresa">Empresa</param>
+        /// <param name="pStUsuario">Usuario</param>
+        public void Set_Appserver(string pStEmpresa, string pStUsuario)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_Empresa = pStEmpresa;
+            g_Usuario = pStUsuario;
 
             // Each call creates a new channel. The old one is aborted, since after a failure it
             // cannot be closed cleanly, and that ends its server session.
@@ -344,7 +344,7 @@ namespace KIgPindmBD
             {
                 ((IClientChannel)com).Abort();
             }
-            com = new ServiceWrapper<KIgPindmBD.ServiceReference.IAppServerWcfContract>(valueA, valueB).Channel;
+            com = new ServiceWrapper<KIgPindmBD.ServiceReference.IAppServerWcfContract>(pStEmpresa, pStUsuario).Channel;
 
         }
 
@@ -705,7 +705,7 @@ namespace KIgPindmBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_Empresa, g_Usuario);
 
             // g_data_out and g_Txterror are overwritten by this replay. The original p_data_out
             // returned to the client is left unchanged.
