@@ -79,7 +79,7 @@ namespace KIgPindmBD
             {//Excedió el tiempo de espera
                 // Not retried: the server may already have applied the delta before the reply
                 // timed out.
-                throw new COMException(Ex_Time.GetType().FullName + Message);
+                throw new COMException(Ex_Time.GetType().FullName + MensajeInactividad);
             }
             catch (Exception e)
             {
@@ -193,7 +193,7 @@ namespace KIgPindmBD
             catch (CommunicationException Ex_Com)
             {//Cualquier error asociado con la comunicación
                 // Retried once after reconnecting. A timeout here is not retried and instead
-                // reports the inactivity message in Message.
+                // reports the inactivity message in MensajeInactividad.
                 InicializaServer();
                 return (com.AS_DataRequest(ProviderName, arrParams));
 
@@ -201,7 +201,7 @@ namespace KIgPindmBD
             catch (TimeoutException e)
             {
                 // Uses the class's fixed inactivity text, not the exception's own message.
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + MensajeInactividad);
             }
             catch (Exception e)
             {
@@ -231,7 +231,7 @@ namespace KIgPindmBD
             }
             catch (TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + MensajeInactividad);
             }
             catch (Exception e)
             {
@@ -260,7 +260,7 @@ namespace KIgPindmBD
             }
             catch (TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + MensajeInactividad);
             }
             catch (Exception e)
             {
@@ -289,7 +289,7 @@ namespace KIgPindmBD
             }
             catch (TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + MensajeInactividad);
             }
             catch (Exception e)
             {
@@ -319,7 +319,7 @@ namespace KIgPindmBD
             }
             catch (TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + MensajeInactividad);
             }
             catch (Exception e)
             {
@@ -354,7 +354,7 @@ namespace KIgPindmBD
         /// Fixed text for timeouts and some communication errors. The type name is added in front
         /// of it, with no separator in some methods.
         /// </summary>
-        private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+        private string MensajeInactividad = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
         /// <summary>
         /// Comunicación por WCF
@@ -450,11 +450,11 @@ namespace KIgPindmBD
             catch (CommunicationException Ex_Com)
             {//Cualquier error asociado con la comunicación
                 // No retry on communication failure, unlike the AS_ methods.
-                throw new COMException(Ex_Com.GetType().FullName + Message);
+                throw new COMException(Ex_Com.GetType().FullName + MensajeInactividad);
             }
             catch (TimeoutException e)
             {//Excedió el tiempo de espera
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + MensajeInactividad);
             }
             catch (Exception e)
             {
@@ -479,11 +479,11 @@ namespace KIgPindmBD
             catch (CommunicationException Ex_Com)
             {//Cualquier error asociado con la comunicación
                 // These methods join the type name and the message with two spaces.
-                throw new COMException(Ex_Com.GetType().FullName + "  " + Message);
+                throw new COMException(Ex_Com.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException e)
             {//Excedió el tiempo de espera
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception e)
             {
@@ -510,11 +510,11 @@ namespace KIgPindmBD
             }
             catch (CommunicationException Ex_Com)
             {//Cualquier error asociado con la comunicación
-                throw new COMException(Ex_Com.GetType().FullName + "  " + Message);
+                throw new COMException(Ex_Com.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException e)
             {//Excedió el tiempo de espera
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception e)
             {
@@ -550,11 +550,11 @@ namespace KIgPindmBD
             }
             catch (CommunicationException Ex_Com)
             {//Cualquier error asociado con la comunicación
-                throw new COMException(Ex_Com.GetType().FullName + "  " + Message);
+                throw new COMException(Ex_Com.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException e)
             {//Excedió el tiempo de espera
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception e)
             {
@@ -589,11 +589,11 @@ namespace KIgPindmBD
             }
             catch (CommunicationException Ex_Com)
             {//Cualquier error asociado con la comunicación
-                throw new COMException(Ex_Com.GetType().FullName + "  " + Message);
+                throw new COMException(Ex_Com.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException e)
             {//Excedió el tiempo de espera
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception e)
             {
@@ -626,11 +626,11 @@ namespace KIgPindmBD
             }
             catch (CommunicationException Ex_Com)
             {//Cualquier error asociado con la comunicación
-                throw new COMException(Ex_Com.GetType().FullName + "  " + Message);
+                throw new COMException(Ex_Com.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException e)
             {//Excedió el tiempo de espera
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception e)
             {
@@ -687,7 +687,7 @@ namespace KIgPindmBD
             {//Excedió el tiempo de espera
                 // Not retried: the server may already have run the statement before the reply
                 // timed out.
-                throw new COMException(Ex_Time.GetType().FullName + "  " + Message);
+                throw new COMException(Ex_Time.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception e)
             {
