@@ -576,9 +576,7 @@ namespace KIgPindmBD
             {
                 object[] pData = (object[])pDataIN;
 
-                int returnValue = com.GenerarRMT(pData);
-
-                return returnValue;
+                return com.GenerarRMT(pData);
 
 
 
